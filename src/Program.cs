@@ -35,9 +35,10 @@ namespace PowerShell.HostService.Console
                 if (hostProc != null)
                 {
                     // Exited is only raised when EnableRaisingEvents is true, so this must come
-                    // before waiting or the wait never ends.
-                    hostProc.EnableRaisingEvents = true;
+                    // before waiting or the wait never ends. The handler goes first, or an exit in
+                    // between is raised to no one.
                     hostProc.Exited += (sender, eventArgs) => _processExitEvent.Set();
+                    hostProc.EnableRaisingEvents = true;
                 }
 
                 _processExitEvent.WaitOne();
